@@ -143,7 +143,7 @@ public class DenemePlayer : MonoBehaviour {
         if (massPrevious != mass)
         {
             float scaledMass = Mathf.Sqrt(mass / 3.14f);
-            transform.localScale = new Vector3(.6f,.6f,.6f);
+            transform.localScale = new Vector3(scaledMass,scaledMass,scaledMass);
             updateDrag();
             massPrevious = mass;
         }
@@ -152,8 +152,7 @@ public class DenemePlayer : MonoBehaviour {
 
     void updateDrag()
     {
-        // With scale 0.6, drag is 6 * 0.6^0.35, about 5.0, and rigidbody mass is a fifth of that,
-        // about 1.0.
+        // Drag is 6 * scale^0.35, so a bigger piece slows more; rigidbody mass is a fifth of the drag.
         rb.drag = dragMultiplier * Mathf.Pow(transform.localScale.x, dragPowerMultiplier);
         rb.mass = rb.drag / 5f;
     }

@@ -1,0 +1,4 @@
+public enum GameStates {
+	MAIN_MENU,
+	IN_GAME
+}
