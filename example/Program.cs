@@ -175,7 +175,7 @@ public static class Program {
 	static void showDeneme(DenemePlayer deneme, string step)
 	{
 		var body = deneme.GetComponent<Rigidbody>();
-		Console.WriteLine(step + ": mass " + deneme.mass.ToString("F2") + ", scale " + deneme.transform.localScale + ", drag " + body.drag.ToString("F2")
+		Console.WriteLine(step + ": mass " + deneme.mass.ToString("F3") + ", scale " + deneme.transform.localScale + ", drag " + body.drag.ToString("F2")
 			+ ", direction " + deneme.direction + ", attackPath " + deneme.attackPath.transform.localRotation + ", velocity " + body.velocity);
 	}
 }
