@@ -73,7 +73,7 @@ public class MyPlayer : Player {
 	{
 		GetComponent<Rigidbody>().velocity = Vector3.zero;
 		GetComponent<Rigidbody>().isKinematic = true;
-		transform.position = new Vector3(0,1.8f, -20f);
+		transform.position = startPos;
 		direction = Vector3.right;
 		SetRotation(direction);
 		transform.eulerAngles = new Vector3(0, 90, 0);

@@ -227,7 +227,7 @@ public class GameTests {
 		var shown = HZInterstitialAd.shows;
 		game.continueClicked();
 		Assert.NotEqual(firstMap, MapManager.instance.activeMapIndex);
-		Assert.Equal(new Vector3(0, 1.8f, -20), player.transform.position);
+		Assert.Contains(player.transform.position, MapManager.instance.getActiveMapPositionList());
 		Assert.True(player.GetComponent<Rigidbody>().isKinematic);
 		Assert.Equal(10, aiPlayers().Length);
 		Assert.Empty(aiPlayers().Intersect(oldAIs));
