@@ -16,7 +16,7 @@ public class DenemePlayer : MonoBehaviour {
     public Transform pathCheckLocation3;
     public Transform pathPivotPoint;
 
-    private static float decoyCoefficient = 200f;
+    private static float decayCoefficient = 200f;
     private static float reMergeTime = 20f;
     private static float splitTreshold = 20f;
     private static float ejectTreshold = 15f;
@@ -129,7 +129,7 @@ public class DenemePlayer : MonoBehaviour {
     private void updateSizeRepeater()
     {
         // Loses 1/200 of mass per tick, e.g. 50 becomes 49.75.
-        mass -= mass / decoyCoefficient;
+        mass -= mass / decayCoefficient;
 
         if (!onScreen)
         {
