@@ -23,7 +23,7 @@ public class AdManager : MonoBehaviour {
         
         // Only a completed rewarded view counts as success; other states such as a skip do not run
         // the reward callback.
-        HZIncentivizedAd.AdDisplayListener listener = delegate( string adState, string adTag ) 
+        HZIncentivizedAd.AdDisplayListener incentivizedListener = delegate( string adState, string adTag ) 
         {
             if ( adState.Equals( "incentivized_result_complete" ) )
             {
@@ -34,7 +34,7 @@ public class AdManager : MonoBehaviour {
             {   
             }
         };
-        HZInterstitialAd.AdDisplayListener listener2 = delegate (string adState, string adTag) {
+        HZInterstitialAd.AdDisplayListener interstitialListener = delegate (string adState, string adTag) {
 	        if (adState.Equals ("hide")) {
 	        }
 
@@ -42,8 +42,8 @@ public class AdManager : MonoBehaviour {
 	        }
         };
         
-        HZInterstitialAd.SetDisplayListener (listener2);        
-        HZIncentivizedAd.SetDisplayListener( listener );        
+        HZInterstitialAd.SetDisplayListener (interstitialListener);        
+        HZIncentivizedAd.SetDisplayListener( incentivizedListener );        
         
         fetchIncentivizedAd();
 
