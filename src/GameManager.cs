@@ -58,7 +58,7 @@ public class GameManager : MonoBehaviour {
 		}
 		else
 		{
-			rank = aiPlayerList.Count() + 1;
+			rank = aiPlayerList.Count + 1;
 		}
 		
 		
