@@ -187,7 +187,7 @@ public class DenemePlayer : MonoBehaviour {
             Quaternion rotationQ = Quaternion.identity;
             // The attack path is modelled pointing along +X, so it is rotated from +X onto the
             // move direction.
-            rotationQ.SetFromToRotation(new Vector3(1f, 0f, 0f), directionValue);
+            rotationQ.SetFromToRotation(Vector3.right, directionValue);
             attackPath.transform.localRotation = rotationQ;
         }
 
